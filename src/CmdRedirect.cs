@@ -1,0 +1,30 @@
+using System.IO;
+using System.Windows.Forms;
+using System.Diagnostics;
+
+namespace PrinoRa // Dï¿½but de l'espace de noms de notre application
+{
+    /// <summary>
+    /// Reads a launched process's standard output one line per call, so callers loop until they get
+    /// the word "null".
+    /// </summary>
+    public class CmdRedirect
+    {
+        internal static string Run(Process ceProcessus)
+        {
+            StreamReader ceFluxSortie = StreamReader.Null;
+            string ceSortie = "";
+
+            ceFluxSortie = ceProcessus.StandardOutput;
+
+            ceSortie = ceFluxSortie.ReadLine();
+
+            // End of output gives null, turned into the literal text "null"; a real line reading
+            // "null" looks the same.
+            if (ceSortie == null)
+                ceSortie = "null";
+
+            return "" + ceSortie; // on renvoit la chaine de la sortie standard
+        }
+    }
+}
