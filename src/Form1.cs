@@ -1618,8 +1618,8 @@ private void CreerScripts_NouveauRepertoire(string rep)
     W2.Close();
 }
 /// <summary>
-/// Runs the ftpstart.cmd batch file directly, with no shell window and stdout redirected, so the
-/// read loops can pull its output line by line. Start throws if the file is missing.
+/// Runs the ftpstart.cmd batch file through cmd /c, with no shell window and stdout redirected, so
+/// the read loops can pull its output line by line.
 /// </summary>
 private Process InitialiserConsole()
 {
@@ -1629,11 +1629,11 @@ private Process InitialiserConsole()
 
     /* on initialise la console */
     Process P = new Process();
-    P.StartInfo.FileName = ftpstart;
+    P.StartInfo.FileName = "cmd";
     P.StartInfo.CreateNoWindow = true;
     P.StartInfo.UseShellExecute = false;
     P.StartInfo.RedirectStandardOutput = true;
-    P.StartInfo.Arguments = "";
+    P.StartInfo.Arguments = "/c \"" + ftpstart + "\"";
 	
 	P.Start();
 	
@@ -1644,8 +1644,8 @@ private Process InitialiserConsole()
 /// Turns one Unix-style "dir" line into a Fichier. Runs of spaces and tabs are collapsed to a
 /// single ";" and the line is split, so fields 0..8 are permissions, links, owner, group, size,
 /// month, day, year-or-time, name. Example: "drwxr-xr-x 2 u g 4096 Jan 12 2004 docs" gives type
-/// [DIR], size "4096", date "12/Jan/2004", name "docs". A name holding a space keeps only its first
-/// word, and a line with fewer than nine fields throws.
+/// [DIR], size "4096", date "12/Jan/2004", name "docs". A name holding spaces is fields 8 to the end
+/// joined by one space, and a line with fewer than nine fields throws.
 /// </summary>
 private Fichier DefinirFichier(string ligne)
 {
@@ -1682,7 +1682,7 @@ F.setDateFic(maliste[6] + "/" + maliste[5] + "/" + maliste[7]);
 /* la taille */
 F.setTailleFic(maliste[4]);
 /* le nom du fichier */
-F.setNomFic(maliste[8]);
+F.setNomFic(String.Join(" ", maliste, 8, maliste.Length - 8));
 
 
 /* on renvoi le fichier */
