@@ -160,6 +160,24 @@ namespace PrinoRa.Tests
             Controles(dialogue).OfType<Button>().First(b => b.Text == bouton).PerformClick();
         }
 
+        /// <summary>Choisit un dossier comme un utilisateur : déplie l'arbre jusqu'à lui, le sélectionne, OK.</summary>
+        public static void ChoisirDossier(string chemin)
+        {
+            Repondre(d =>
+            {
+                TreeView arbre = Controles(d).OfType<TreeView>().Single();
+                TreeNode noeud = arbre.Nodes[0];
+                while((string) noeud.Tag != chemin)
+                {
+                    noeud.Expand();
+                    noeud = noeud.Nodes.Cast<TreeNode>().First(n => (string) n.Tag == "MyComputer://" || (string) n.Tag == "/"
+                        || (chemin + "/").StartsWith(n.Tag + "/"));
+                }
+                arbre.SelectedNode = noeud;
+                Cliquer(d, "OK");
+            });
+        }
+
         /// <summary>Le texte d'une boîte de message, puis son bouton pressé.</summary>
         public static Func<string> Message(string bouton)
         {
