@@ -557,7 +557,11 @@ namespace PrinoRa
 
         private void linkLabel1_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
         {
-            // Envoi de l'utilisateur vers page web
+            // Envoi de l'utilisateur vers page web ; hors Windows, Mono n'ouvre pas une adresse
+            // lui-même : xdg-open la donne au navigateur
+            if(Environment.OSVersion.Platform == PlatformID.Unix)
+                System.Diagnostics.Process.Start("xdg-open", "http://homepage.example");
+            else
               System.Diagnostics.Process.Start("http://homepage.example","");
         }
 
