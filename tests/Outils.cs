@@ -109,6 +109,7 @@ namespace PrinoRa.Tests
 
         public void Selectionner(string nom)
         {
+            Get<ListView>("lstDir").SelectedItems.Clear();
             Get<ListView>("lstDir").Items.Cast<ListViewItem>().First(l => l.SubItems[1].Text == nom).Selected = true;
         }
 
@@ -123,8 +124,9 @@ namespace PrinoRa.Tests
             Exception erreur = null;
             Thread t = new Thread(() => { try { test(); } catch(Exception e) { erreur = e; } });
             t.SetApartmentState(ApartmentState.STA);
+            t.IsBackground = true;
             t.Start();
-            t.Join();
+            if(!t.Join(60000)) throw new TimeoutException("la fenêtre ne répond plus");
             if(erreur != null) throw new Exception(erreur.Message, erreur);
         }
 
