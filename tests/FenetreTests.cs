@@ -47,7 +47,7 @@ namespace PrinoRa.Tests
                     clic.Tick += (s, e) =>
                     {
                         clic.Stop();
-                        object c = typeof(Form1).GetField(commande, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(f.Form);
+                        object c = f.Get<object>(commande);
                         c.GetType().GetMethod("PerformClick").Invoke(c, null);
                     };
                     clic.Start();
