@@ -1076,6 +1076,10 @@ private void Telecharger()
 
     /* on attend que le programme FTP se ferme */
     P.WaitForExit();
+
+    /* on efface les scripts, qui contiennent le mot de passe */
+    System.IO.File.Delete(Application.StartupPath + "\\" + FTP_START);
+    System.IO.File.Delete(Application.StartupPath + "\\" + FTP_COMMANDS);
     this.BarrePanel1.Text = "Pret";
     this.BarrePanel2.Text = "";
     }
@@ -1372,9 +1376,9 @@ StreamWriter W2 = System.IO.File.CreateText(Application.StartupPath + "\\" + FTP
 
         W2.WriteLine(this.txtHote.Text);
         W2.WriteLine(this.txtUtil.Text);
-        // The password is written in plain text to a file in the program folder. Lister deletes
-        // this file once the session ends; the other operations leave it in place until the next
-        // script is created.
+        // The password is written in plain text to a file in the program folder. Lister and
+        // Telecharger delete this file once the session ends; the other operations leave it in
+        // place until the next script is created.
         W2.WriteLine(this.txtMDP.Text);
 
         W2.WriteLine("cd " + this.txtFTPPath.Text);
