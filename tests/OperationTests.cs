@@ -63,6 +63,7 @@ namespace PrinoRa.Tests
                     f.Get<MenuItem>("menuTel").PerformClick();
 
                     Assert.Equal("hello", File.ReadAllText(Path.Combine(local, "my notes.txt")));
+                    Assert.False(File.Exists(Path.Combine(Application.StartupPath, "ftpcommands.txt")));
                 }
             });
         }
