@@ -968,10 +968,10 @@ public void CtrlSetFocus(Control controle)
         }
 
         this.frmTransferer.Title = "Selectionner un fichier à transférer";
-        frmTransferer.ShowDialog();
+        DialogResult choix = frmTransferer.ShowDialog();
         this.Refresh();
 
-        if(frmTransferer.FileName.Length == 0)
+        if(choix != DialogResult.OK || frmTransferer.FileName.Length == 0)
         { return; }
 
         /* attribution par défaut du nom de transfert sur le serveur */

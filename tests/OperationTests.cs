@@ -43,6 +43,12 @@ namespace PrinoRa.Tests
 
                     Assert.Equal("contenu envoyé", File.ReadAllText(serveur.Local("envoi/mon envoi.txt")));
                     Assert.Contains("mon envoi.txt", f.Noms);
+
+                    // Annuler le choix suivant n'envoie rien, pas même le fichier d'avant
+                    File.Delete(serveur.Local("envoi/mon envoi.txt"));
+                    Ui.Repondre(d => Ui.Cliquer(d, "Cancel"));
+                    f.Clic("cmdTransferer");
+                    Assert.False(File.Exists(serveur.Local("envoi/mon envoi.txt")));
                 }
             });
         }
