@@ -1035,10 +1035,10 @@ private void Telecharger()
             return;
         }
 
-        frmTelecharger.ShowDialog();
+        DialogResult choix = frmTelecharger.ShowDialog();
         this.Refresh();
 
-        if(frmTelecharger.SelectedPath.Length == 0)
+        if(choix != DialogResult.OK || frmTelecharger.SelectedPath.Length == 0)
         { return; }
 
         /* on crée les fichiers scripts */
