@@ -1325,9 +1325,9 @@ private string traiterLigneRedirigee(string output)
 }
 
 /// <summary>
-/// A listing line counts as an entry only when characters 5 and 8 are both '-', which matches
-/// permission strings such as "-rw-r--r--" or "drwxr-xr-x". Lines of eight characters or fewer are
-/// always rejected.
+/// A listing line counts as an entry only when characters 1 to 9 form a permission string, as in
+/// "-rw-r--r--", "-rw-rw-rw-" or "drwxrwxrwx". Lines of eight characters or fewer are always
+/// rejected.
 /// </summary>
 private bool isFichier(string ligne)
 {
@@ -1335,7 +1335,7 @@ private bool isFichier(string ligne)
     bool  ok = false;
 
     if(ligne.Length > 8)
-    { if((ligne.Substring(5, 1) == "-") && (ligne.Substring(8, 1) == "-"))
+    { if(System.Text.RegularExpressions.Regex.IsMatch(ligne, "^.([-r][-w][-xsStT]){3}"))
      { ok = true; }
     }
 

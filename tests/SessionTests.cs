@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
@@ -48,6 +49,9 @@ namespace PrinoRa.Tests
         {
             string dossier = serveur.Dossier("liste", "my notes.txt", "hello");
             serveur.Dossier("liste/docs");
+            // des droits d'écriture pour le groupe et les autres
+            Process.Start("chmod", "666 \"" + serveur.Local("liste/my notes.txt") + "\"").WaitForExit();
+            Process.Start("chmod", "777 \"" + serveur.Local("liste/docs") + "\"").WaitForExit();
             Ui.Run(() =>
             {
                 using(Fenetre f = new Fenetre(serveur, dossier))
