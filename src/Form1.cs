@@ -1299,14 +1299,13 @@ private string traiterLigneRedirigee(string output)
     if(output.Length > 4)
     {
             // The "ftp>" prompt is cut first, so the PASS and 530 checks below test the text after
-            // the prompt. After the cut the line may be shorter than four characters, and
-            // Substring then throws.
+            // the prompt, which may be shorter than four characters.
             if(output.Substring(0, 4) == "ftp>")
             { output = output.Remove(0,4); }
 
             // The echoed PASS line is replaced by one star per password character, so the real
             // password never reaches the session log.
-            if(output.Substring(0, 4) == "PASS")
+            if(output.StartsWith("PASS"))
             {
                 string etoiles = "";
                 for(int i = 0; i < this.txtMDP.Text.Length; i++)
@@ -1317,7 +1316,7 @@ private string traiterLigneRedirigee(string output)
 
             // Every 530 reply is rewritten to this exact text, because the read loops in each
             // operation stop on that string.
-            if(output.Substring(0,3) == "530")
+            if(output.StartsWith("530"))
             { output = "530 Invalid login or password"; }
     }
 
