@@ -946,6 +946,7 @@ public void CtrlSetFocus(Control controle)
 
     /* on attend que le programme FTP se ferme */
     P.WaitForExit();
+    P.Close();
 
             /* on efface les anciens scripts */
             System.IO.File.Delete(Application.StartupPath + "\\" + FTP_START);
@@ -1014,6 +1015,7 @@ public void CtrlSetFocus(Control controle)
 
         /* on attend que le programme FTP se ferme */
         P.WaitForExit();
+        P.Close();
         this.BarrePanel1.Text = "Pret";
         this.BarrePanel2.Text = "";
     }
@@ -1076,6 +1078,7 @@ private void Telecharger()
 
     /* on attend que le programme FTP se ferme */
     P.WaitForExit();
+    P.Close();
 
     /* on efface les scripts, qui contiennent le mot de passe */
     System.IO.File.Delete(Application.StartupPath + "\\" + FTP_START);
@@ -1135,6 +1138,7 @@ private void Renommer()
 
    /* on attend que le programme FTP se ferme */
    P.WaitForExit();
+   P.Close();
 
     /* on lance la fonction Lister pour actualiser */
         this.Lister(); 
@@ -1190,6 +1194,7 @@ private void Supprimer()
 
    /* on attend que le programme FTP se ferme */
    P.WaitForExit();
+   P.Close();
 
     /* on lance la fonction Lister pour actualiser */
     this.Lister(); 
@@ -1251,6 +1256,7 @@ private void NewDir()
 
     /* on attend que le programme FTP se ferme */
     P.WaitForExit();
+    P.Close();
 
     this.BarrePanel1.Text = "Pret";
     this.BarrePanel2.Text = "";
