@@ -63,7 +63,6 @@ namespace PrinoRa
         private System.Windows.Forms.Button cmdSupprimer;
         private System.Windows.Forms.ColumnHeader ch2;
 
-        /* recherche 1.2 */
         [DllImport("kernel32.dll", CharSet = CharSet.Auto)]
         public static extern int GetShortPathName(
             [MarshalAs(UnmanagedType.LPTStr)]
@@ -71,7 +70,6 @@ namespace PrinoRa
             [MarshalAs(UnmanagedType.LPTStr)]
             StringBuilder shortPath, 
             int shortPathLength);
-        /* /recherche 1.2 */
 
 
         public Form1()
@@ -619,7 +617,6 @@ namespace PrinoRa
         
 
 
-        /* RECHERCHE 1.2 */
         private void lstDir_DoubleClick(object sender, System.EventArgs e)
         {
             // This reads SelectedItems[0] with no check, so it assumes a row is selected when the
@@ -659,7 +656,6 @@ namespace PrinoRa
         {
             Renommer();
         }
-        /* FIN RECHERCHE 1.2 */
 
         private void txtConnexion_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
         {
@@ -769,7 +765,7 @@ namespace PrinoRa
 
         private void txtFTPPath_LeaveFocus(object sender, System.EventArgs e)
         {
-			/* recherche 1.2 : je teste les champs voir s'ils sont correctement renseignés */
+			/* je teste les champs voir s'ils sont correctement renseignés */
             this.TesteChamps();
         }
 
@@ -788,9 +784,7 @@ namespace PrinoRa
             lstActions.Location = new Point(216, this.Height - 224);
         }
 
-        /* ************ RECHERCHE 1.2 ************ */
-
-        /* ***** ROUTINES 1.2 ***** */
+        /* ***** CONTROLE DES CHAMPS ***** */
 
 /* TesteChamps(): teste le contenu des champs avant l'action et renvoie un code d'erreur */
 private int TesteChamps()
@@ -1369,12 +1363,10 @@ private void CreerScripts_Lister()
 // not change.
 StreamWriter W2 = System.IO.File.CreateText(Application.StartupPath + "\\" + FTP_COMMANDS);
 
-        /* /* recherche 1.2 */
 /* on rajoute l'instruction verbose : permet d'afficher les messages de retours de contrôles 
 (DIR, DELETE, PUT, etc.) 
 */
         W2.WriteLine("verbose");
-        /* fin recherche 1.2 */
 
         /* on rajoute l'instruction open */
         W2.WriteLine("open");
@@ -1414,12 +1406,10 @@ private void CreerScripts_Transferer()
     /* création fichier de commandes*/
     StreamWriter W2 = System.IO.File.CreateText(Application.StartupPath + "\\" + FTP_COMMANDS); 
 
-    /* recherche 1.2 */
     /* on rajoute l'instruction verbose : permet d'afficher les messages de retours de contrôles 
     (DIR, DELETE, PUT, etc.) 
     */
     W2.WriteLine("verbose");
-    /* fin recherche 1.2 */
 
     W2.WriteLine("open");
 
@@ -1462,12 +1452,10 @@ private void CreerScripts_Telecharger()
     /* création fichier de commandes*/
     StreamWriter W2 = System.IO.File.CreateText(Application.StartupPath + "\\" + FTP_COMMANDS);
 
-    /* recherche 1.2 */
     /* on rajoute l'instruction verbose : permet d'afficher les messages de retours de contrôles 
     (DIR, DELETE, PUT, etc.) 
     */
     W2.WriteLine("verbose");
-    /* fin recherche 1.2 */
 
     W2.WriteLine("open");
 
@@ -1511,12 +1499,10 @@ private void CreerScripts_Renommer(string nouveauNom)
     /* création fichier de commandes*/
     StreamWriter W2 = System.IO.File.CreateText(Application.StartupPath + "\\" + FTP_COMMANDS);
 
-    /* recherche 1.2 */
     /* on rajoute l'instruction verbose : permet d'afficher les messages de retours de contrôles 
     (DIR, DELETE, PUT, etc.) 
     */
     W2.WriteLine("verbose");
-    /* fin recherche 1.2 */
 
     W2.WriteLine("open");
 
@@ -1558,12 +1544,10 @@ private void CreerScripts_Renommer(string nouveauNom)
         /* création fichier de commandes*/
         StreamWriter W2 = System.IO.File.CreateText(Application.StartupPath + "\\" + FTP_COMMANDS); 
 
-        /* recherche 1.2 */
         /* on rajoute l'instruction verbose : permet d'afficher les messages de retours de contrôles 
         (DIR, DELETE, PUT, etc.) 
         */
         W2.WriteLine("verbose");
-        /* fin recherche 1.2 */
 
         W2.WriteLine("open");
 
@@ -1604,12 +1588,10 @@ private void CreerScripts_NouveauRepertoire(string rep)
     /* création fichier de commandes*/
     StreamWriter W2 = System.IO.File.CreateText(Application.StartupPath + "\\" + FTP_COMMANDS); 
 
-    /* recherche 1.2 */
     /* on rajoute l'instruction verbose : permet d'afficher les messages de retours de contrôles 
     (DIR, DELETE, PUT, etc.) 
     */
     W2.WriteLine("verbose");
-    /* fin recherche 1.2 */
 
     W2.WriteLine("open");
 
@@ -1731,6 +1713,5 @@ private void AjouterFichierOuRepertoire(Fichier leFichier)
     this.lstDir.Items.AddRange(new ListViewItem[1] {lIem});
     this.lstDir.Refresh(); 
 }
-/* ****** FIN RECHERCHE 1.2 ***** */
 }
 }
