@@ -1,4 +1,3 @@
-using System.IO;
 using System.Windows.Forms;
 using System.Diagnostics;
 
@@ -12,19 +11,14 @@ namespace PrinoRa // Dï¿½but de l'espace de noms de notre application
     {
         internal static string Run(Process ceProcessus)
         {
-            StreamReader ceFluxSortie = StreamReader.Null;
-            string ceSortie = "";
-
-            ceFluxSortie = ceProcessus.StandardOutput;
-
-            ceSortie = ceFluxSortie.ReadLine();
+            string ceSortie = ceProcessus.StandardOutput.ReadLine();
 
             // End of output gives null, turned into the literal text "null"; a real line reading
             // "null" looks the same.
             if (ceSortie == null)
                 ceSortie = "null";
 
-            return "" + ceSortie; // on renvoit la chaine de la sortie standard
+            return ceSortie; // on renvoit la chaine de la sortie standard
         }
     }
 }
