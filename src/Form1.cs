@@ -643,7 +643,7 @@ namespace PrinoRa
                 Lister(); /* recharge le contenu du dossier */
             }
             else
-                txtFTPFileName.Text = lstDir.SelectedItems[0].SubItems[1].Text;;
+                txtFTPFileName.Text = lstDir.SelectedItems[0].SubItems[1].Text;
         }
         
 
@@ -659,7 +659,7 @@ namespace PrinoRa
 
         private void txtConnexion_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
         {
-            if(e.KeyChar == (char) 13)
+            if(e.KeyChar == (char) Keys.Enter)
             {
               e.Handled = true;
                Lister();
@@ -673,7 +673,7 @@ namespace PrinoRa
         /// </summary>
         private void txtHote_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
         {
-            if (e.KeyChar == (char) 13)
+            if (e.KeyChar == (char) Keys.Enter)
             {
                 e.Handled = true;
                 CtrlSetFocus(this.txtUtil);
@@ -720,9 +720,8 @@ namespace PrinoRa
         /// </summary>
         private void lstDir_DragDrop(object sender, System.Windows.Forms.DragEventArgs e)
         {
-            System.Object File = e.Data.GetData(DataFormats.FileDrop, false);
-            string[] S = (string[]) File;
-            foreach(string msg in S)
+            string[] fichiers = (string[]) e.Data.GetData(DataFormats.FileDrop, false);
+            foreach(string msg in fichiers)
                 MessageBox.Show(msg);
         }
 
@@ -915,11 +914,10 @@ public void CtrlSetFocus(Control controle)
 
                         if(copyOutput)
                         {
-                            string ligne = output;
-                            if(isFichier(ligne))
+                            if(isFichier(output))
                             {
                                 /* On définit les propriétés du fichier */
-                                Fichier F = DefinirFichier(ligne);
+                                Fichier F = DefinirFichier(output);
                                 /* on va afficher le fichier au format Fichier dans le listview */
                                 AjouterFichierOuRepertoire(F);
 
