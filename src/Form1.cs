@@ -1698,17 +1698,17 @@ private void AjouterFichierOuRepertoire(Fichier leFichier)
     else
     { imgIndex = 1; }
 
-    ListViewItem lIem = new ListViewItem(leFichier.getTypeFic(), imgIndex);
+    ListViewItem lItem = new ListViewItem(leFichier.getTypeFic(), imgIndex);
     // UseItemStyleForSubItems is false, so the WhiteSmoke fore color applies only to the type
     // cell, while the name, size and date cells keep their default color.
-    lIem.Checked = true;
-    lIem.UseItemStyleForSubItems = false;
-    lIem.ForeColor = Color.WhiteSmoke;
-    lIem.SubItems.AddRange(new string[3] { leFichier.getNomFic(), leFichier.getTailleFic(), leFichier.getDateFic() });
+    lItem.Checked = true;
+    lItem.UseItemStyleForSubItems = false;
+    lItem.ForeColor = Color.WhiteSmoke;
+    lItem.SubItems.AddRange(new string[3] { leFichier.getNomFic(), leFichier.getTailleFic(), leFichier.getDateFic() });
 
     
 
-    this.lstDir.Items.AddRange(new ListViewItem[1] {lIem});
+    this.lstDir.Items.AddRange(new ListViewItem[1] {lItem});
     this.lstDir.Refresh(); 
 }
 }
