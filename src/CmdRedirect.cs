@@ -1,7 +1,7 @@
 using System.Windows.Forms;
 using System.Diagnostics;
 
-namespace PrinoRa // Dï¿½but de l'espace de noms de notre application
+namespace PrinoRa // Début de l'espace de noms de notre application
 {
     /// <summary>
     /// Reads a launched process's standard output one line per call, so callers loop until they get
